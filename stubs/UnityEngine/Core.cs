@@ -82,10 +82,8 @@ namespace UnityEngine
 
 		public T GetComponentInParent<T> ()
 		{
-			for (var t = transform; t != null; t = t.parent)
-				if (t.gameObject.GetComponent<T> () != null)
-					return t.gameObject.GetComponent<T> ();
-			return default (T);
+			var found = GetComponent<T> ();
+			return found != null || transform.parent == null ? found : transform.parent.gameObject.GetComponentInParent<T> ();
 		}
 
 		/// <summary>
