@@ -39,8 +39,9 @@ public class Character_Crow : MonoBehaviour, IColorShader
 
 	void Update()
 	{
-    if (Input.GetKeyDown(KeyCode.G))
+    if (Input.GetKeyDown(KeyCode.G) && player != null && !isPlayerVisible)
     {
+      isPlayerVisible = true;
       Debug.Log("Flyyyy awwwayyyyy");
       StartCoroutine(StartFlyToTarget());
     }

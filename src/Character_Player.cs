@@ -19,6 +19,8 @@ public class Character_Player : MonoBehaviour, IColorShader {
 	private int cubeCharges;
 	private bool isAttacking;
 	private bool hasTouchedCube;
+	private bool hasFallen;
+	private int attacks;
 	private Rigidbody2D rb2d;
 	private Animator animator;
 	private Vector3 cubeLocation;
@@ -82,10 +84,14 @@ public class Character_Player : MonoBehaviour, IColorShader {
 		OnJump ();
 		OnAttack ();
 
-		// Falling below y = -8 counts as a death.
-		if (transform.position.y < -8f) {
+		if (DeviceController.GetInstance.kill_Btn.WasPressed || Input.GetKeyDown (KeyCode.P))
+			OnDeath ();
+
+		// Falling below y = -8 counts as one death, until the hero is back above it.
+		if (transform.position.y < -8f && !hasFallen) {
 			OnDeath ();
 		}
+		hasFallen = transform.position.y < -8f;
 	}
 
 	void FixedUpdate ()
@@ -140,9 +146,6 @@ public class Character_Player : MonoBehaviour, IColorShader {
 		// The clamp runs after the forces are added. For example, an x velocity of 3.4 becomes 3,
 		// and y is left untouched.
 		OnSpeedLimitReached ();
-
-		if (DeviceController.GetInstance.kill_Btn.WasPressed || Input.GetKeyDown (KeyCode.P))
-			OnDeath ();
 	}
 
 	void OnJump ()
@@ -256,13 +259,15 @@ public class Character_Player : MonoBehaviour, IColorShader {
 
 	IEnumerator StartAttacking ()
 	{
-		// A crow dies only if it is touched within this 0.5 s window. Touching one at any other
-		// time kills the hero.
+		// A crow dies only if it is touched within 0.5 s of the last attack. Touching one at any
+		// other time kills the hero.
+		int attack = ++attacks;
 		isAttacking = true;
 		a_playerSword1.Play ();
 		yield return new WaitForSeconds (0.5f);
 		a_playerSword2.Play ();
-		isAttacking = false;
+		if (attack == attacks)
+			isAttacking = false;
 	}
 
 	IEnumerator StartWinSequence ()

@@ -223,6 +223,9 @@ public class JobTests
 		Load ("Scene1");
 		Press (KeyCode.Q);
 		Assert.Contains ("sound player_sword1", Log);
+		Program.Step (15);
+		Press (KeyCode.Q);
+		Program.Step (15);
 		Program.Touch (hero, Scenes.crows[0]);
 		Assert.DoesNotContain (Scenes.crows[0], Host.scene);
 		Program.Step (25);
