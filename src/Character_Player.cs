@@ -177,7 +177,7 @@ public class Character_Player : MonoBehaviour, IColorShader {
 		// is actually created.
 		if (existingCube == null && cubeCharges > 0) {
 			cubeLocation = new Vector3 (transform.position.x, transform.position.y - 10, transform.position.z);
-			var cube = Instantiate (shadowCore, cubeLocation, transform.rotation) as GameObject;
+			Instantiate (shadowCore, cubeLocation, transform.rotation);
 			cubeCharges--;
 		}
 	}
