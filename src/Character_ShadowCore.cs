@@ -89,23 +89,23 @@ public class Character_ShadowCore : MonoBehaviour {
 		// a diagonal moves about 7.07 units/s.
 		if (rsxCtrl.Value > 0) {
 			canFollow = false;
-			transform.position += new Vector3 (1, 0, 0) * speed * Time.deltaTime;
+			transform.position += Vector3.right * speed * Time.deltaTime;
 		}
 
 		if (rsxCtrl.Value < 0) {
 			canFollow = false;
-			transform.position -= new Vector3 (1, 0, 0) * speed * Time.deltaTime;
+			transform.position -= Vector3.right * speed * Time.deltaTime;
 
 		}
 
 		if (rsyCtrl.Value > 0) {
 			canFollow = false;
-			transform.position += new Vector3 (0, 1, 0) * speed * Time.deltaTime;
+			transform.position += Vector3.up * speed * Time.deltaTime;
 		}
 
 		if (rsyCtrl.Value < 0) {
 			canFollow = false;
-			transform.position -= new Vector3 (0, 1, 0) * speed * Time.deltaTime;
+			transform.position -= Vector3.up * speed * Time.deltaTime;
 
 		}
 	}

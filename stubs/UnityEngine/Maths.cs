@@ -39,6 +39,8 @@ namespace UnityEngine
 
 		public static Vector3 zero => new Vector3 (0, 0, 0);
 		public static Vector3 down => new Vector3 (0, -1, 0);
+		public static Vector3 right => new Vector3 (1, 0, 0);
+		public static Vector3 up => new Vector3 (0, 1, 0);
 
 		public float magnitude => (float)Math.Sqrt (x * x + y * y + z * z);
 		public Vector3 normalized => magnitude == 0 ? zero : this * (1 / magnitude);
