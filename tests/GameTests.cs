@@ -9,10 +9,10 @@ using Xunit;
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job of ../shared/JOBS.md, then the rules they rest on, through src/ in the scenes
-/// that the start builds, stepped as the start steps them.
+/// One test a feature, then the rules they rest on, through src/ in the scenes that the start
+/// builds, stepped as the start steps them.
 /// </summary>
-public class JobTests
+public class GameTests
 {
 	readonly StringWriter output = new StringWriter ();
 
@@ -23,7 +23,7 @@ public class JobTests
 	static InputControl rightStickX => pad.GetControl (InputControlType.RightStickX);
 	static Material material => hero.GetComponent<SpriteRenderer> ().material;
 
-	public JobTests ()
+	public GameTests ()
 	{
 		Console.SetOut (output);
 	}
@@ -49,7 +49,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J1_StartLoadsScene1WhenTheClickHasHalfASecondLeft ()
+	public void StartLoadsScene1WhenTheClickHasHalfASecondLeft ()
 	{
 		Load ("Menu");
 		Scenes.menu.GetComponent<MenuScript> ().StartLevel ();
@@ -61,7 +61,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J2_ExitAsksNoReturnsAndExitGameQuitsAfterTheClick ()
+	public void ExitAsksNoReturnsAndExitGameQuitsAfterTheClick ()
 	{
 		Load ("Menu");
 		var menu = Scenes.menu.GetComponent<MenuScript> ();
@@ -80,7 +80,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J3_HoverPlaysTheHoverSound ()
+	public void HoverPlaysTheHoverSound ()
 	{
 		Load ("Menu");
 		Scenes.menu.SendMessage ("OnPointerEnter", new PointerEventData ());
@@ -88,7 +88,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J4_KeyboardAndStickRunAtMostThreeAndTurnPastTheDeadZone ()
+	public void KeyboardAndStickRunAtMostThreeAndTurnPastTheDeadZone ()
 	{
 		Load ("Scene1");
 		Program.Fall (Scenes.ground, 0);
@@ -109,7 +109,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J5_FeetGroundTheHeroWhoJumpsAndLands ()
+	public void FeetGroundTheHeroWhoJumpsAndLands ()
 	{
 		Load ("Scene1");
 		Program.Fall (Scenes.ground, 0);
@@ -134,7 +134,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J6_CubeFollowsBelowTheHeroUntilTheStickMovesItAndGoesThreeSecondsLater ()
+	public void CubeFollowsBelowTheHeroUntilTheStickMovesItAndGoesThreeSecondsLater ()
 	{
 		Load ("Scene1");
 		hero.transform.position = new Vector3 (1, 2, 0);
@@ -218,7 +218,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J7_ACrowTouchedInTheHalfSecondAttackDiesAfterItTheHero ()
+	public void ACrowTouchedInTheHalfSecondAttackDiesAfterItTheHero ()
 	{
 		Load ("Scene1");
 		Press (KeyCode.Q);
@@ -236,7 +236,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J8_DeathParksTheHeroThenRespawnsItAtTheCheckPoint ()
+	public void DeathParksTheHeroThenRespawnsItAtTheCheckPoint ()
 	{
 		Load ("Scene1");
 		Program.Touch (hero, Scenes.checkPoints[0]);
@@ -286,7 +286,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J9_ThePlatformCarriesTheHeroUntilItLeaves ()
+	public void ThePlatformCarriesTheHeroUntilItLeaves ()
 	{
 		Load ("Scene1");
 		Program.Touch (hero, Scenes.platform);
@@ -301,7 +301,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J10_TheFinishLoadsTheWinSceneTwoSecondsLater ()
+	public void TheFinishLoadsTheWinSceneTwoSecondsLater ()
 	{
 		Load ("Scene1");
 		Program.Touch (hero, Scenes.finish);
@@ -312,7 +312,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J11_ACrowThatSeesTheHeroSwoopsOnceAndFlashesWhenTouched ()
+	public void ACrowThatSeesTheHeroSwoopsOnceAndFlashesWhenTouched ()
 	{
 		Load ("Scene1");
 		var crow = Scenes.crows[0];
@@ -348,7 +348,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J12_TheCameraFindsTheHeroAfterASecondFollowsItAndStaysAboveTheFloor ()
+	public void TheCameraFindsTheHeroAfterASecondFollowsItAndStaysAboveTheFloor ()
 	{
 		Load ("Scene1");
 		hero.transform.position = new Vector3 (5, 2, 0);
